@@ -1,0 +1,14 @@
+using System;
+using System.IO;
+
+/// <summary>
+/// Would unpack the hidden resources that SignedStreamReader reads. Declared only so that the
+/// library builds: it holds no decoder, and nothing calls it.
+/// </summary>
+internal static class l
+{
+    internal static void cb(Stream source, Stream target)
+    {
+        throw new NotSupportedException();
+    }
+}
