@@ -39,6 +39,7 @@ namespace Synergy.Management
             this.setUpSR2ToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
             this.calibrationModeEnabledToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.importSensorDataGridMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.sensorPropertiesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.gridRefreshButton = new System.Windows.Forms.Button();
             this.gridLabel = new System.Windows.Forms.Label();
             this.gridSensorListPanel = new System.Windows.Forms.TableLayoutPanel();
@@ -61,6 +62,7 @@ namespace Synergy.Management
             this.sitesPhysicalGroupsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.groupsLogicalViewToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.calibrationModeToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.viewSensorPropertiesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
             this.refreshAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.tasksToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -233,7 +235,8 @@ namespace Synergy.Management
             this.toolStripSeparator11,
             this.setUpSR2ToolStripMenuItem1,
             this.calibrationModeEnabledToolStripMenuItem,
-            this.importSensorDataGridMenuItem});
+            this.importSensorDataGridMenuItem,
+            this.sensorPropertiesToolStripMenuItem});
             this.gridContextMenu.Name = "gridContextMenu";
             resources.ApplyResources(this.gridContextMenu, "gridContextMenu");
             // 
@@ -280,6 +283,12 @@ namespace Synergy.Management
             this.importSensorDataGridMenuItem.Name = "importSensorDataGridMenuItem";
             resources.ApplyResources(this.importSensorDataGridMenuItem, "importSensorDataGridMenuItem");
             this.importSensorDataGridMenuItem.Click += new System.EventHandler(this.importSensorDataToolStripMenuItem_Click);
+            // 
+            // sensorPropertiesToolStripMenuItem
+            // 
+            this.sensorPropertiesToolStripMenuItem.Name = "sensorPropertiesToolStripMenuItem";
+            resources.ApplyResources(this.sensorPropertiesToolStripMenuItem, "sensorPropertiesToolStripMenuItem");
+            this.sensorPropertiesToolStripMenuItem.Click += new System.EventHandler(this.sensorPropertiesToolStripMenuItem_Click);
             // 
             // gridRefreshButton
             // 
@@ -422,6 +431,7 @@ namespace Synergy.Management
             this.sitesPhysicalGroupsToolStripMenuItem,
             this.groupsLogicalViewToolStripMenuItem,
             this.calibrationModeToolStripMenuItem,
+            this.viewSensorPropertiesToolStripMenuItem,
             this.toolStripSeparator3,
             this.refreshAllToolStripMenuItem});
             this.viewToolStripMenuItem.Name = "viewToolStripMenuItem";
@@ -469,6 +479,12 @@ namespace Synergy.Management
             this.calibrationModeToolStripMenuItem.Name = "calibrationModeToolStripMenuItem";
             resources.ApplyResources(this.calibrationModeToolStripMenuItem, "calibrationModeToolStripMenuItem");
             this.calibrationModeToolStripMenuItem.Click += new System.EventHandler(this.calibrationModeToolStripMenuItem_Click);
+            // 
+            // viewSensorPropertiesToolStripMenuItem
+            // 
+            this.viewSensorPropertiesToolStripMenuItem.Name = "viewSensorPropertiesToolStripMenuItem";
+            resources.ApplyResources(this.viewSensorPropertiesToolStripMenuItem, "viewSensorPropertiesToolStripMenuItem");
+            this.viewSensorPropertiesToolStripMenuItem.Click += new System.EventHandler(this.viewSensorPropertiesToolStripMenuItem_Click);
             // 
             // toolStripSeparator3
             // 
@@ -885,5 +901,7 @@ namespace Synergy.Management
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
         private System.Windows.Forms.ToolStripMenuItem importSensorDataToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem importSensorDataGridMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem sensorPropertiesToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem viewSensorPropertiesToolStripMenuItem;
     }
 }
