@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
@@ -58,9 +59,10 @@ namespace Synergy.Management
         {
             PageSettings settings = GridPrintDocument.DefaultPageSettings;
             Margins margins = settings.Margins;
+            int width = settings.Landscape ? settings.PaperSize.Height : settings.PaperSize.Width;
+            int height = settings.Landscape ? settings.PaperSize.Width : settings.PaperSize.Height;
             printArea = new Rectangle(margins.Left, margins.Top,
-                settings.Bounds.Width - margins.Left - margins.Right,
-                settings.Bounds.Height - margins.Top - margins.Bottom);
+                width - margins.Left - margins.Right, height - margins.Top - margins.Bottom);
             columns = GridView.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).ToList();
             rows = GridView.Rows.Cast<DataGridViewRow>().Where(r => r.Visible && !r.IsNewRow).ToList();
             currentRow = 0;
@@ -101,17 +103,17 @@ namespace Synergy.Management
                 string pageText = ShowTotalPageNumber ? string.Format("Page {0} of {1}", pageNumber, totalPages) : string.Format("Page {0}", pageNumber);
                 if (!string.IsNullOrEmpty(Title))
                 {
-                    g.DrawString(Title, titleFont, Brushes.Black, printArea.Left, y);
+                    DrawText(g, Title, titleFont, new RectangleF(printArea.Left, y, printArea.Width, titleHeight), cellFormat);
                 }
                 if (PageNumbers && PageNumberInHeader)
                 {
-                    SizeF size = g.MeasureString(pageText, cellFont);
-                    g.DrawString(pageText, cellFont, Brushes.Black, printArea.Right - size.Width, y);
+                    cellFormat.Alignment = StringAlignment.Far;
+                    DrawText(g, pageText, cellFont, new RectangleF(printArea.Left, y, printArea.Width, titleHeight), cellFormat);
                 }
                 y += titleHeight;
                 if (!string.IsNullOrEmpty(SubTitle))
                 {
-                    g.DrawString(SubTitle, subTitleFont, Brushes.Black, new RectangleF(printArea.Left, y, printArea.Width, subTitleHeight), subTitleFormat);
+                    DrawText(g, SubTitle, subTitleFont, new RectangleF(printArea.Left, y, printArea.Width, printArea.Bottom - y), subTitleFormat);
                     y += subTitleHeight;
                 }
 
@@ -128,7 +130,7 @@ namespace Synergy.Management
                     RectangleF cell = new RectangleF(x, y, column.Width * scale, headerHeight);
                     g.FillRectangle(Brushes.LightGray, cell);
                     g.DrawRectangle(Pens.Black, cell.X, cell.Y, cell.Width, cell.Height);
-                    g.DrawString(column.HeaderText, headerFont, Brushes.Black, cell, cellFormat);
+                    DrawText(g, column.HeaderText, headerFont, cell, cellFormat);
                     x += cell.Width;
                 }
                 y += headerHeight;
@@ -150,7 +152,7 @@ namespace Synergy.Management
                         }
                         else if (value != null)
                         {
-                            g.DrawString(value.ToString(), cellFont, Brushes.Black, cell, cellFormat);
+                            DrawText(g, value.ToString(), cellFont, cell, cellFormat);
                         }
                         g.DrawRectangle(Pens.Black, cell.X, cell.Y, cell.Width, cell.Height);
                         x += cell.Width;
@@ -162,15 +164,30 @@ namespace Synergy.Management
                 cellFormat.Alignment = StringAlignment.Center;
                 if (PageNumbers && !PageNumberInHeader)
                 {
-                    g.DrawString(pageText, cellFont, Brushes.Black, new RectangleF(printArea.Left, y, printArea.Width, footerLineHeight), cellFormat);
+                    DrawText(g, pageText, cellFont, new RectangleF(printArea.Left, y, printArea.Width, footerLineHeight), cellFormat);
                     y += footerLineHeight;
                 }
                 if (!string.IsNullOrEmpty(Footer))
                 {
-                    g.DrawString(Footer, cellFont, Brushes.Black, new RectangleF(printArea.Left, y + FooterSpacing, printArea.Width, footerLineHeight), cellFormat);
+                    DrawText(g, Footer, cellFont, new RectangleF(printArea.Left, y + FooterSpacing, printArea.Width, footerLineHeight), cellFormat);
                 }
 
                 return currentRow < rows.Count;
+            }
+        }
+
+        /// <summary>
+        /// Draws the text as a path, clipped to its rectangle, in page units of 1/100 inch: Mono places
+        /// DrawString text on a printer page in the device's own units whatever the page unit.
+        /// </summary>
+        private static void DrawText(Graphics g, string text, Font font, RectangleF rect, StringFormat format)
+        {
+            using (GraphicsPath path = new GraphicsPath())
+            {
+                path.AddString(text, font.FontFamily, (int)font.Style, font.SizeInPoints * 100 / 72, rect, format);
+                g.SetClip(rect);
+                g.FillPath(Brushes.Black, path);
+                g.ResetClip();
             }
         }
     }
