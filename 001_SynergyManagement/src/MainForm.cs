@@ -164,7 +164,7 @@ namespace Synergy.Management
             // 30000 ms gives a tick every 30 seconds.
             refreshTimer.Enabled = true;
 
-            var modelObj = new SynergyTaskModel(Credentials, Properties.Settings.Default.SynergyUrl);
+            var modelObj = new SynergyTaskModel(Credentials, Properties.Settings.Default.RestUrl);
 
             // Sensor data import is offered only when the server reports the system as not
             // compliant.
