@@ -1233,7 +1233,7 @@ namespace Synergy.Management
 
                 if (selectedSensor.SensorType == WoodWatchSensorType)
                 {
-                    WoodwatchConfig(selectedSensor.ID);
+                    WoodwatchConfig(selectedSensor.TxID);
                     this.Focus();
                     this.BringToFront();
                 }
@@ -1249,7 +1249,7 @@ namespace Synergy.Management
 
                 if (selectedSensor.SensorType == CurrentClampSensorType)
                 {
-                    CurrentClampConfig(selectedSensor.ID);
+                    CurrentClampConfig(selectedSensor.TxID);
                     this.Focus();
                     this.BringToFront();
                 }
