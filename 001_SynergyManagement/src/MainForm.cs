@@ -1354,7 +1354,7 @@ namespace Synergy.Management
                 int minRow = ws.Dimension.Start.Row;     //get start row
                 int totalRows = ws.Dimension.End.Row - minRow + 1;     //get total rows
                 int minColumn = ws.Dimension.Start.Column;   //get start column
-                int totalCols = ws.Dimension.End.Column - minColumn;
+                int totalCols = ws.Dimension.End.Column - minColumn + 1;
 
                 List<SensorChannelCalibrationData> sensorsUpdate = new List<SensorChannelCalibrationData>();
                 List<CalibrationChangeAudit> changeAuditData = new List<CalibrationChangeAudit>();
@@ -1380,9 +1380,9 @@ namespace Synergy.Management
                 for (int i = 2; i <= totalRows; i++)
                 {
                     // Calibration values are read from column 8 onward, with row 1 giving each
-                    // column's description. The upper bound is the number of recognised header
-                    // columns.
-                    for (int j = 8; j <= importCalibrationTypes.Count; j++)
+                    // column's description. The last column read is 7 plus the number of
+                    // recognised header columns.
+                    for (int j = 8; j <= importCalibrationTypes.Count + 7; j++)
                     {
                         float tempFloat = 0;
                         // A numeric cell goes to Value and leaves AlternativeValue null. Any other
