@@ -1,5 +1,5 @@
 using Hanwell.MK8;
-using MKVIIIConnection;
+using ZALVERO.ATE.MKVIIIConnection;
 using Synergy.Management.Model;
 using System;
 using System.Collections.Generic;

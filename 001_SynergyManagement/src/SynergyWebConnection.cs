@@ -6,7 +6,7 @@ using System.Resources;
 
 using Synergy.Management.Model;
 using System.Windows.Forms;
-using Selmetra.MK8;
+using Hanwell.MK8;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
