@@ -164,7 +164,7 @@ namespace Synergy.Management
             // 30000 ms gives a tick every 30 seconds.
             refreshTimer.Enabled = true;
 
-            var modelObj = new SynergyTaskModel(Credentials, Properties.Settings.Default.SynergyUrl);
+            var modelObj = new SynergyTaskModel(Credentials, Properties.Settings.Default.RestUrl);
 
             // Sensor data import is offered only when the server reports the system as not
             // compliant.
@@ -1233,7 +1233,7 @@ namespace Synergy.Management
 
                 if (selectedSensor.SensorType == WoodWatchSensorType)
                 {
-                    WoodwatchConfig(selectedSensor.ID);
+                    WoodwatchConfig(selectedSensor.TxID);
                     this.Focus();
                     this.BringToFront();
                 }
@@ -1249,7 +1249,7 @@ namespace Synergy.Management
 
                 if (selectedSensor.SensorType == CurrentClampSensorType)
                 {
-                    CurrentClampConfig(selectedSensor.ID);
+                    CurrentClampConfig(selectedSensor.TxID);
                     this.Focus();
                     this.BringToFront();
                 }
@@ -1354,7 +1354,7 @@ namespace Synergy.Management
                 int minRow = ws.Dimension.Start.Row;     //get start row
                 int totalRows = ws.Dimension.End.Row - minRow + 1;     //get total rows
                 int minColumn = ws.Dimension.Start.Column;   //get start column
-                int totalCols = ws.Dimension.End.Column - minColumn;
+                int totalCols = ws.Dimension.End.Column - minColumn + 1;
 
                 List<SensorChannelCalibrationData> sensorsUpdate = new List<SensorChannelCalibrationData>();
                 List<CalibrationChangeAudit> changeAuditData = new List<CalibrationChangeAudit>();
@@ -1380,9 +1380,9 @@ namespace Synergy.Management
                 for (int i = 2; i <= totalRows; i++)
                 {
                     // Calibration values are read from column 8 onward, with row 1 giving each
-                    // column's description. The upper bound is the number of recognised header
-                    // columns.
-                    for (int j = 8; j <= importCalibrationTypes.Count; j++)
+                    // column's description. The last column read is 7 plus the number of
+                    // recognised header columns.
+                    for (int j = 8; j <= importCalibrationTypes.Count + 7; j++)
                     {
                         float tempFloat = 0;
                         // A numeric cell goes to Value and leaves AlternativeValue null. Any other
