@@ -518,7 +518,11 @@ namespace Synergy.Management
                         sensor.InCalibrationMode
                         };
 
-                        var index = mainDataGrid.Rows.Add(rowValues);
+                        // The row gets its cells before it is added: Mono raises SelectionChanged
+                        // while adding, and the handler reads the new row's cells.
+                        var row = new DataGridViewRow();
+                        row.CreateCells(mainDataGrid, rowValues);
+                        var index = mainDataGrid.Rows.Add(row);
                         mainDataGrid.Rows[index].Cells[LatestReadingColumn.Name].Style.BackColor
                             = sensor.InCalibrationMode ? CalibrationColour : Color.White;
                     }
