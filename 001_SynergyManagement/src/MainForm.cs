@@ -1017,7 +1017,10 @@ namespace Synergy.Management
         // Methods to control the printing of grids
         private void Print()
         {
-            gridPrintDialog.ShowDialog(this);
+            if (gridPrintDialog.ShowDialog(this) == DialogResult.OK)
+            {
+                gridPrintDocument.Print();
+            }
         }
 
         private void PageSetup()

@@ -166,6 +166,14 @@ namespace Synergy.Tests
 
         public void Dispose()
         {
+            // Application.Exit (Exit, or a cancelled connection) leaves Mono a quit message that
+            // would end the next test's first modal loop at once: a throwaway modal form takes it.
+            answers.Clear();
+            Answer(DialogResult.Cancel);
+            using (var sink = new Form())
+            {
+                sink.ShowDialog();
+            }
             answerTimer.Dispose();
             foreach (var form in Application.OpenForms.Cast<Form>().ToList())
             {
