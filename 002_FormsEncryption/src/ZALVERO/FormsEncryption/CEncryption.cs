@@ -85,7 +85,11 @@ public class CEncryption
 				process.Start();
 				process.BeginOutputReadLine();
 				process.BeginErrorReadLine();
-				process.WaitForExit(9000);
+				if (process.WaitForExit(9000))
+				{
+					// A timed wait does not wait for the redirected output: without this, the last line may not be read yet.
+					process.WaitForExit();
+				}
 				int exitCode = process.ExitCode;
 				if (exitCode != 0)
 				{
