@@ -89,7 +89,7 @@ namespace Synergy.Management
             synergyMergeTask = new SynergyMergeTask(credentials, sensor.ID, null, null);
             // Parsing and uploading run off the UI thread so the modal progress dialog stays
             // responsive.
-            new Thread(() => {ImportRlData(dialog.FileName, sensor); }).Start();
+            progressDialog.Shown += (s, e) => new Thread(() => {ImportRlData(dialog.FileName, sensor); }).Start();
 
             if (progressDialog != null && !progressDialog.IsDisposed)
             {
