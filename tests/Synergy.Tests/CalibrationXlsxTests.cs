@@ -53,13 +53,8 @@ namespace Synergy.Tests
                 {
                     return f is TaskProgressDialog;
                 }
-                // Mono's dialog deadlocks when it closes while still making thumbnails of the images
-                // in the folder it lists (the last one any program used): they are stopped first.
-                var thumbnails = Get<object>(Get<object>(dialog, "mwfFileView"), "thumbCreator");
-                var stopped = thumbnails?.GetType().GetField("stopped", BindingFlags.Instance | BindingFlags.NonPublic);
-                if (stopped != null && !(bool)stopped.GetValue(thumbnails))
+                if (StopThumbnails(dialog))
                 {
-                    stopped.SetValue(thumbnails, true);
                     return false;
                 }
                 Get<ComboBox>(dialog, "fileNameComboBox").Text = path;

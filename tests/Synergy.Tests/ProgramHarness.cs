@@ -73,6 +73,10 @@ namespace Synergy.Tests
             var common = Get<CommonDialog>(f, "owner");
             if (common is FileDialog && result == DialogResult.OK)
             {
+                if (StopThumbnails((FileDialog)common))
+                {
+                    return false;
+                }
                 Get<ComboBox>(common, "fileNameComboBox").Text = path;
                 Get<Button>(common, "openSaveButton").PerformClick();
             }
@@ -86,6 +90,22 @@ namespace Synergy.Tests
             }
             return true;
         });
+
+        /// <summary>
+        /// Mono's file dialog deadlocks when it closes while still making thumbnails of the images
+        /// in the folder it lists (the last one any program used): true when they had to be stopped.
+        /// </summary>
+        public static bool StopThumbnails(FileDialog dialog)
+        {
+            var thumbnails = Get<object>(Get<object>(dialog, "mwfFileView"), "thumbCreator");
+            var stopped = thumbnails?.GetType().GetField("stopped", BindingFlags.Instance | BindingFlags.NonPublic);
+            if (stopped == null || (bool)stopped.GetValue(thumbnails))
+            {
+                return false;
+            }
+            stopped.SetValue(thumbnails, true);
+            return true;
+        }
 
         /// <summary>Queues an answer: called with the open dialog on each tick until it returns true.</summary>
         public void Answer(Func<Form, bool> answer) => answers.Enqueue(answer);
