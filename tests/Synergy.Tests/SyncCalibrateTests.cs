@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Synergy.Management;
@@ -28,8 +29,26 @@ namespace Synergy.Tests
         public void Dispose()
         {
             h.Dispose();
+            WindowsFormsSynchronizationContext.AutoInstall = true;
             Environment.SetEnvironmentVariable("MK8_DEVICE_FILE", null);
             File.Delete(device);
+        }
+
+        /// <summary>
+        /// Brings SyncDialog's awaits back to this test's thread, as Application.Run's context does.
+        /// Mono's WindowsFormsSynchronizationContext posts to the first thread that made a control
+        /// (xunit may run later tests on another), and each new control installs one unless
+        /// AutoInstall is off.
+        /// </summary>
+        private sealed class FormContext : SynchronizationContext
+        {
+            private readonly Control control;
+
+            public FormContext(Control control) => this.control = control;
+
+            public override void Post(SendOrPostCallback d, object state) => control.BeginInvoke(d, state);
+
+            public override SynchronizationContext CreateCopy() => this;
         }
 
         /// <summary>Writes the sample device, its channels 0 and 1 swapped when matching.</summary>
@@ -55,6 +74,8 @@ namespace Synergy.Tests
         private MainForm Open(bool compliant)
         {
             var form = h.Open();
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(new FormContext(form));
             h.Server.Data.IsCompliant = compliant;
             h.Server.Changes.Clear();
             Call(form, "SelectDisplayMode", 0);
@@ -65,27 +86,40 @@ namespace Synergy.Tests
             return form;
         }
 
-        private void AnswerLogin(string user, string password) => h.Answer(f =>
+        /// <summary>Answers the next dialog of type T (another dialog on top waits).</summary>
+        private void Answer<T>(Action<T> answer) where T : Form => h.Answer(f =>
+        {
+            if (!(f is T dialog))
+            {
+                return false;
+            }
+            answer(dialog);
+            return true;
+        });
+
+        /// <summary>Answers the next message box.</summary>
+        private void AnswerMessage(DialogResult result) => h.Answer(f =>
+        {
+            if (Get<string>(f, "msgbox_text") == null)
+            {
+                return false;
+            }
+            f.DialogResult = result;
+            return true;
+        });
+
+        private void AnswerLogin(string user, string password) => Answer<CDialogUserLogin>(f =>
         {
             Get<TextBox>(f, "usernameTextBox").Text = user;
             Get<TextBox>(f, "passwordTextBox").Text = password;
             ((Button)f.AcceptButton).PerformClick();
-            return true;
         });
 
         /// <summary>Clicks Synchronise once the device has been read, then OK on the result.</summary>
         private void AnswerSync()
         {
-            h.Answer(f =>
-            {
-                if (!(f is SyncDialog) || !Get<Button>(f, "btnSync").Enabled)
-                {
-                    return false;
-                }
-                Get<Button>(f, "btnSync").PerformClick();
-                return true;
-            });
-            h.Answer(DialogResult.OK);
+            h.Answer(f => f is SyncDialog && Get<Button>(f, "btnSync").Enabled && Click(f, "btnSync_Click") == null);
+            AnswerMessage(DialogResult.OK);
         }
 
         [Fact]
@@ -116,13 +150,13 @@ namespace Synergy.Tests
             Device(false);
             string before = File.ReadAllText(device);
             var form = Open(false);
-            h.Answer(DialogResult.OK);
+            AnswerMessage(DialogResult.OK);
             Click(form, "syncSelectedSensorToolStripMenuItem_Click");
             Assert.Equal("Sensor Mismatch: Sensor MisMatch. Connected device does not match the type you are trying to sync with.", h.Dialogs.Last());
             Assert.Equal(before, File.ReadAllText(device));
 
             File.Delete(device);
-            h.Answer(DialogResult.Cancel);
+            AnswerMessage(DialogResult.Cancel);
             Click(form, "syncSelectedSensorToolStripMenuItem_Click");
             Assert.StartsWith("Sync Error: Synchronisation Error.", h.Dialogs.Last());
 
@@ -137,7 +171,7 @@ namespace Synergy.Tests
             Device(true);
             var form = Open(true);
             AnswerLogin("engineer", "wrong");
-            h.Answer(DialogResult.OK);
+            AnswerMessage(DialogResult.OK);
             AnswerLogin("engineer", "Calib#2024");
             AnswerSync();
             Click(form, "syncSelectedDeviceToolStripMenuItem_Click");
@@ -155,7 +189,7 @@ namespace Synergy.Tests
         private void AnswerCalibration(string[][] values, int row = -1, string value = null) => h.Answer(f =>
         {
             var grid = f.Controls.OfType<DataGridView>().FirstOrDefault();
-            if (grid == null || grid.RowCount == 0)
+            if (!(f is CalibrationDialog) || grid.RowCount == 0)
             {
                 return false;
             }
@@ -177,8 +211,8 @@ namespace Synergy.Tests
             var form = Open(false);
             var values = new string[1][];
             AnswerCalibration(values, 1, "1.05");
-            h.Answer(DialogResult.OK);
-            h.Answer(DialogResult.Cancel);
+            AnswerMessage(DialogResult.OK);
+            Answer<CalibrationDialog>(f => f.Close());
             Click(form, "calibrateDeviceToolStripMenuItem_Click");
 
             Assert.True(h.Answered);
@@ -200,15 +234,15 @@ namespace Synergy.Tests
         {
             Device(true);
             var form = Open(true);
-            h.Answer(DialogResult.Cancel);
-            h.Answer(DialogResult.OK);
+            Answer<CDialogUserLogin>(f => f.Close());
+            AnswerMessage(DialogResult.OK);
             Click(form, "syncSelectedDeviceToolStripMenuItem_Click");
             Assert.Equal(": Failed to Validate User", h.Dialogs.Last());
 
             AnswerCalibration(new string[1][], 6, "UKAS-2026-0001");
-            h.Answer(DialogResult.Cancel);
-            h.Answer(DialogResult.OK);
-            h.Answer(DialogResult.Cancel);
+            Answer<CDialogUserLogin>(f => f.Close());
+            AnswerMessage(DialogResult.OK);
+            Answer<CalibrationDialog>(f => f.Close());
             Click(form, "calibrateDeviceToolStripMenuItem_Click");
             Assert.Equal("Calibration: Failed to save calibration", h.Dialogs[h.Dialogs.Count - 2]);
 
