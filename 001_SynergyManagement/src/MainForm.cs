@@ -1557,7 +1557,8 @@ namespace Synergy.Management
                         progressDialog.TaskComplete();
                     };
 
-                    // Update runs on a pool thread so the modal progress dialog below can keep
+                    // Update runs on a pool thread, started once the modal progress dialog below is
+                    // shown (a fast update would close it before it opens), so the dialog can keep
                     // processing messages. ShowDialog returns once the dialog closes.
                     var task = new System.Threading.Tasks.Task(
                                   () =>
@@ -1565,7 +1566,7 @@ namespace Synergy.Management
                                       importTask.Update();
                                   }
                                  );
-                    task.Start();
+                    progressDialog.Shown += (s, e) => task.Start();
 
                     // ShowDialog on a disposed form throws, so a dialog already disposed by a fast
                     // completion is not shown.
