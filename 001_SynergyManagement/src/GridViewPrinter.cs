@@ -88,7 +88,7 @@ namespace Synergy.Management
                 float rowHeight = cellFont.GetHeight(g) + 6;
                 float headerHeight = headerFont.GetHeight(g) + 6;
                 float footerLineHeight = cellFont.GetHeight(g);
-                float footerHeight = (PageNumbers && !PageNumberInHeader ? footerLineHeight : 0)
+                float footerHeight = (PageNumbers ? footerLineHeight : 0)
                     + (string.IsNullOrEmpty(Footer) ? 0 : FooterSpacing + footerLineHeight);
                 float rowsTop = y + titleHeight + subTitleHeight + headerHeight;
                 float rowsBottom = printArea.Bottom - footerHeight;
@@ -104,11 +104,6 @@ namespace Synergy.Management
                 if (!string.IsNullOrEmpty(Title))
                 {
                     DrawText(g, Title, titleFont, new RectangleF(printArea.Left, y, printArea.Width, titleHeight), cellFormat);
-                }
-                if (PageNumbers && PageNumberInHeader)
-                {
-                    cellFormat.Alignment = StringAlignment.Far;
-                    DrawText(g, pageText, cellFont, new RectangleF(printArea.Left, y, printArea.Width, titleHeight), cellFormat);
                 }
                 y += titleHeight;
                 if (!string.IsNullOrEmpty(SubTitle))
@@ -162,7 +157,7 @@ namespace Synergy.Management
 
                 y = rowsBottom;
                 cellFormat.Alignment = StringAlignment.Center;
-                if (PageNumbers && !PageNumberInHeader)
+                if (PageNumbers)
                 {
                     DrawText(g, pageText, cellFont, new RectangleF(printArea.Left, y, printArea.Width, footerLineHeight), cellFormat);
                     y += footerLineHeight;

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Hanwell.MK8;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -10,13 +11,6 @@ namespace EmsService
 {
     /// <summary>Same order as the client's AlarmStatus (sent as numbers).</summary>
     public enum AlarmStatus { Normal, Warning, Alarming }
-
-    /// <summary>Same order as the MK8 library's ChannelType (sent as numbers).</summary>
-    public enum ChannelType
-    {
-        Humidity, Thermister, Platinum, TypeK, TypeT, LinearAnalog, Lux, UV, DifferentialPressure,
-        Disabled, Digital, GeneralSignal, TrippleOverSiliconPID, Other
-    }
 
     public class Item
     {

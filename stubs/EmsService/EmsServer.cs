@@ -7,6 +7,7 @@
 //   GET  /EMS/ManagementService/Management           -> redirect to the address above (an old address).
 // Its data comes from a JSON file (emsdata.json); every change it is sent is kept in memory, so later
 // reads return it, and is printed as one line on stdout.
+using Hanwell.MK8;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
