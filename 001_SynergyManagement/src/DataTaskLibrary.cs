@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Resources;
-using System.Windows.Forms;
 using Synergy.Management.Model;
 
 namespace Synergy.Management
@@ -11,15 +9,11 @@ namespace Synergy.Management
     /// Loads and saves one sensor's calibration records for CalibrationDialog. The service calls
     /// throw WebException when the service cannot be reached.
     /// </summary>
-    public class DataTaskLibrary
+    public class DataTaskLibrary : SynergyWebConnection
     {
-        private SynergyTaskModel Model { get; set; }
-
         private CredentialsRequest Credentials { get; set; }
 
-        private ResourceManager LocalisationResources { get; set; }
-
-        public int SensorId { get; private set; }
+        private int SensorId { get; set; }
 
         /// <summary>
         /// The records as last loaded, ordered by channel and description.
@@ -27,12 +21,10 @@ namespace Synergy.Management
         public List<SensorChannelCalibrationData> CalibrationRecords { get; private set; }
 
         public DataTaskLibrary(CredentialsRequest credentials, int sensorId)
+            : base(credentials)
         {
             Credentials = credentials;
             SensorId = sensorId;
-            Model = new SynergyTaskModel(credentials, Properties.Settings.Default.RestUrl);
-            LocalisationResources = new ResourceManager("Synergy.Management.ManagementStrings", typeof(DataTaskLibrary).Assembly);
-            CalibrationRecords = new List<SensorChannelCalibrationData>();
         }
 
         /// <summary>
@@ -60,15 +52,11 @@ namespace Synergy.Management
         /// </summary>
         public bool SaveCalibrationData(List<SensorChannelCalibrationData> changedRecords)
         {
-            string user = Credentials.Username;
-            if (Model.GetIsCompliant())
+            if (!ValidateUser(SensorId))
             {
-                user = Login();
-                if (user == null)
-                {
-                    return false;
-                }
+                return false;
             }
+            string user = sUsername ?? Credentials.Username;
 
             if (!Model.UpdateCalibrationData(changedRecords))
             {
@@ -112,25 +100,6 @@ namespace Synergy.Management
                 return string.Format("CH{0} - {1}:{2}|", record.ChannelNumber, record.CalibrationDescriptionId, record.Value);
             }
             return "";
-        }
-
-        /// <summary>
-        /// Shows the login dialog until the user validates for the sensor; the user name, or null
-        /// when the dialog is cancelled.
-        /// </summary>
-        private string Login()
-        {
-            var userLogin = new CDialogUserLogin(LocalisationResources.GetString("ULInstructions"), Credentials.Username);
-            while (userLogin.ShowDialog() != DialogResult.Cancel)
-            {
-                if (Model.ValidateUser(userLogin.Username, userLogin.Password, SensorId, PERMISSIONKEYS.edit_view.ToString()))
-                {
-                    return userLogin.Username;
-                }
-                MessageBox.Show(LocalisationResources.GetString("ULIncorrectUsernameOrPassword"), LocalisationResources.GetString("ULUserLogin"),
-                    MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
-            return null;
         }
     }
 }
