@@ -43,37 +43,18 @@ namespace Hanwell.MK8
         /// </summary>
         public Task<HanwellResult<bool>> SetSyncData(string serial, SyncData data)
         {
-            return Task.Run(() =>
+            return Change(serial, device =>
             {
-                var device = DeviceFile.Read(serial);
-                if (device == null)
-                {
-                    return new HanwellResult<bool>();
-                }
-
                 foreach (var property in JObject.FromObject(data, DeviceFile.Serializer).Properties())
                 {
                     device[property.Name] = property.Value;
                 }
-                DeviceFile.Write(device);
-                return new HanwellResult<bool> { IsValid = true, Result = true };
             });
         }
 
         public Task<HanwellResult<bool>> StartLogging(string serial, bool enable)
         {
-            return Task.Run(() =>
-            {
-                var device = DeviceFile.Read(serial);
-                if (device == null)
-                {
-                    return new HanwellResult<bool>();
-                }
-
-                device["LoggingEnabled"] = enable;
-                DeviceFile.Write(device);
-                return new HanwellResult<bool> { IsValid = true, Result = true };
-            });
+            return Change(serial, device => device["LoggingEnabled"] = enable);
         }
 
         /// <summary>
@@ -104,6 +85,22 @@ namespace Hanwell.MK8
         /// </summary>
         public Task<HanwellResult<bool>> SetAlarmValues(string serial, int command, int offset, ChannelPage page)
         {
+            return Change(serial, device =>
+            {
+                var setups = (JArray)device["DeviceParameters"]["ChannelSetups"];
+                var loggingSetups = (JArray)device["DeviceParameters"]["ChannelLoggingSetups"];
+                setups[page.SetupA.ChannelNumber] = JObject.FromObject(page.SetupA, DeviceFile.Serializer);
+                loggingSetups[page.SetupA.ChannelNumber] = JObject.FromObject(page.HostA, DeviceFile.Serializer);
+                setups[page.SetupB.ChannelNumber] = JObject.FromObject(page.SetupB, DeviceFile.Serializer);
+                loggingSetups[page.SetupB.ChannelNumber] = JObject.FromObject(page.HostB, DeviceFile.Serializer);
+            });
+        }
+
+        /// <summary>
+        /// Reads the device, changes it and writes it back; not valid when there is no such device.
+        /// </summary>
+        private static Task<HanwellResult<bool>> Change(string serial, Action<JObject> change)
+        {
             return Task.Run(() =>
             {
                 var device = DeviceFile.Read(serial);
@@ -112,12 +109,7 @@ namespace Hanwell.MK8
                     return new HanwellResult<bool>();
                 }
 
-                var setups = (JArray)device["DeviceParameters"]["ChannelSetups"];
-                var loggingSetups = (JArray)device["DeviceParameters"]["ChannelLoggingSetups"];
-                setups[page.SetupA.ChannelNumber] = JObject.FromObject(page.SetupA, DeviceFile.Serializer);
-                loggingSetups[page.SetupA.ChannelNumber] = JObject.FromObject(page.HostA, DeviceFile.Serializer);
-                setups[page.SetupB.ChannelNumber] = JObject.FromObject(page.SetupB, DeviceFile.Serializer);
-                loggingSetups[page.SetupB.ChannelNumber] = JObject.FromObject(page.HostB, DeviceFile.Serializer);
+                change(device);
                 DeviceFile.Write(device);
                 return new HanwellResult<bool> { IsValid = true, Result = true };
             });
