@@ -51,8 +51,11 @@ namespace Synergy.Tests
             public override SynchronizationContext CreateCopy() => this;
         }
 
-        /// <summary>Writes the sample device, its channels 0 and 1 swapped when matching.</summary>
-        private void Device(bool matching)
+        /// <summary>
+        /// Writes the sample device, its channels 0 and 1 swapped when matching, or both general
+        /// signal (as SyncDialog expects of sensor types 300 and 301).
+        /// </summary>
+        private void Device(bool matching, bool generalSignal = false)
         {
             var d = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mk8device.sample.json")));
             if (matching)
@@ -67,11 +70,16 @@ namespace Synergy.Tests
                     list[1] = first;
                 }
             }
+            for (int i = 0; generalSignal && i < 2; i++)
+            {
+                d["DeviceParameters"]["SystemConfigurationRecords"]["ChannelHarwareType" + i] = "GeneralSignal";
+                d["DeviceParameters"]["ChannelSetups"][i]["ChannelHardwareType"] = "GeneralSignal";
+            }
             File.WriteAllText(device, d.ToString());
         }
 
-        /// <summary>Opens the program on the Laboratories group with sensor 101 selected.</summary>
-        private MainForm Open(bool compliant)
+        /// <summary>Opens the program on the group with the sensor selected (Laboratories, 101).</summary>
+        private MainForm Open(bool compliant, int group = 1, string name = "Laboratories", int sensor = 101)
         {
             var form = h.Open();
             WindowsFormsSynchronizationContext.AutoInstall = false;
@@ -79,10 +87,10 @@ namespace Synergy.Tests
             h.Server.Data.IsCompliant = compliant;
             h.Server.Changes.Clear();
             Call(form, "SelectDisplayMode", 0);
-            Call(form, "SelectSensors", 1, "Laboratories");
+            Call(form, "SelectSensors", group, name);
             var grid = Get<DataGridView>(form, "mainDataGrid");
             grid.ClearSelection();
-            grid.Rows.Cast<DataGridViewRow>().First(r => (int)r.Cells[0].Value == 101).Selected = true;
+            grid.Rows.Cast<DataGridViewRow>().First(r => (int)r.Cells[0].Value == sensor).Selected = true;
             return form;
         }
 
@@ -122,24 +130,31 @@ namespace Synergy.Tests
             AnswerMessage(DialogResult.OK);
         }
 
-        [Fact]
-        public void SyncOfAMatchingDeviceWritesItsSettingsAndTheServerGetsSerialAndCalibration()
+        /// <summary>107 is a 16-channel digital sensor (type 301): its Digital channels send no calibration.</summary>
+        [Theory]
+        [InlineData(101, 1, "Laboratories", 11, 15, 3)]
+        [InlineData(107, 4, "Facilities", 120, 1, 1)]
+        public void SyncOfAMatchingDeviceWritesItsSettingsAndTheServerGetsSerialAndCalibration(int sensor, int group, string name, int txId, int interval, int changes)
         {
-            Device(true);
-            var form = Open(false);
+            Device(true, sensor == 107);
+            var form = Open(false, group, name, sensor);
             AnswerSync();
             Click(form, "syncSelectedDeviceToolStripMenuItem_Click");
 
             Assert.True(h.Answered);
             Assert.Equal(": Sensor successfully synchronised", h.Dialogs.Last());
             var d = JObject.Parse(File.ReadAllText(device));
-            Assert.Equal(11, (int)d["TransmitId"]);
-            Assert.Equal(15, (int)d["LoggingInterval"]);
+            Assert.Equal(txId, (int)d["TransmitId"]);
+            Assert.Equal(interval, (int)d["LoggingInterval"]);
+            Assert.Equal("MK8-10001", h.Server.Data.Sensor(sensor).Serial);
+            Assert.Equal(changes, h.Server.Changes.Count);
+            if (sensor == 107)
+            {
+                return;
+            }
             // 25/15 °C through the thermistor's calibration, 60/30 %RH through the humidity's.
             var setups = d["DeviceParameters"]["ChannelSetups"];
             Assert.Equal(new[] { 28333, 31667, 3500, 2000 }, new[] { setups[0]["AlarmHigh"], setups[0]["AlarmLow"], setups[1]["AlarmHigh"], setups[1]["AlarmLow"] }.Select(t => (int)t));
-            Assert.Equal("MK8-10001", h.Server.Data.Sensor(101).Serial);
-            Assert.Equal(3, h.Server.Changes.Count);
             Assert.StartsWith("Update calibration sensor 101 channel 0 THERMISTOR: {\"LowRaw\":40000.0", h.Server.Changes[1]);
             Assert.StartsWith("Update calibration sensor 101 channel 1 HUMIDITY: {\"LowRaw\":1000.0", h.Server.Changes[2]);
         }
