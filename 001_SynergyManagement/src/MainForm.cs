@@ -156,8 +156,6 @@ namespace Synergy.Management
                 // the change check would otherwise skip building the tree.
                 SelectDisplayMode((DisplayMode)Settings.Default.SelectedDisplayMode, false);
                 RefreshGridView();
-                // Created after RefreshGridView so the label text already names the restored grid.
-                GridPrinter = new SynergyGridPrinter("Selmetra Sensors", gridLabel.Text.Trim(), mainDataGrid, gridPrintDocument);
             }
 
             // Enabled even when the connection dialogue was cancelled. The designer interval of
@@ -1019,6 +1017,8 @@ namespace Synergy.Management
         {
             if (gridPrintDialog.ShowDialog(this) == DialogResult.OK)
             {
+                // Mono's print preview and print dialog leave their controllers on the document.
+                gridPrintDocument.PrintController = new StandardPrintController();
                 gridPrintDocument.Print();
             }
         }
@@ -1030,11 +1030,15 @@ namespace Synergy.Management
 
         private void BeginPrint()
         {
+            // Created at each start so the subtitle names the grid shown now.
+            GridPrinter = new SynergyGridPrinter("Selmetra Sensors", gridLabel.Text.Trim(), mainDataGrid, gridPrintDocument);
             GridPrinter.SetupPage();
         }
 
         private void PrintPreview()
         {
+            // Not a status dialog's controller, so Mono's preview puts its own on the document.
+            gridPrintDocument.PrintController = new StandardPrintController();
             gridPrintPreviewDialog.ShowDialog(this);
         }
 

@@ -177,13 +177,9 @@ namespace Synergy.Tests
             Assert.Equal(Color.White, cell.Style.BackColor);
         }
 
-        [Fact]
-        public void PrintPreviewPagesColdChainsSixtyOneSensors()
+        /// <summary>File > Print Preview: the number of pages it shows, once it shows them.</summary>
+        private int Preview()
         {
-            Settings.Default.SelectedID = 3;
-            Settings.Default.SelectedDisplayMode = 0;
-            h.Open();
-            Assert.Equal(61, Grid.RowCount);
             int pages = 0;
             h.Answer(f =>
             {
@@ -195,13 +191,26 @@ namespace Synergy.Tests
                 return pages > 0;
             });
             Click(h.Form, "printPreviewToolStripMenuItem_Click");
-            Assert.Equal(2, pages);
+            return pages;
         }
 
         [Fact]
-        public void PageSetupAndPrintWriteThePagesToThePdfPrinter()
+        public void PrintPreviewPagesColdChainsSixtyOneSensors()
+        {
+            Settings.Default.SelectedID = 3;
+            Settings.Default.SelectedDisplayMode = 0;
+            h.Open();
+            Assert.Equal(61, Grid.RowCount);
+            Assert.Equal(2, Preview());
+        }
+
+        /// <summary>A preview first, in the same window; then another grid is printed under its own name.</summary>
+        [Fact]
+        public void PageSetupPreviewAndPrintWriteTheShownGridsPagesToThePdfPrinter()
         {
             h.Open();
+            Assert.Equal(1, Preview());
+            Call(h.Form, "SelectSensors", 3, "Gallery");
             h.Answer(f =>
             {
                 var setup = (PageSetupDialog)Get<CommonDialog>(f, "owner");
@@ -217,6 +226,7 @@ namespace Synergy.Tests
             h.Answer(DialogResult.OK);
             Click(h.Form, "printToolStripButton_Click");
             Assert.True(PumpUntil(() => Directory.GetFiles(pdf).Length > before, 30000));
+            Assert.Equal("Grid: Gallery", Get<string>(Get<object>(Get<object>(h.Form, "GridPrinter"), "GridPrinter"), "SubTitle"));
         }
 
         [Fact]
