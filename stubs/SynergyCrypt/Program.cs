@@ -1,9 +1,11 @@
 // Stand-in for SynergyCrypt.exe, the external encryption tool that ZALVERO.FormsEncryption.CEncryption runs.
 // It encrypts with AES under a key of its own (Base64 output) and decrypts that output back, printing the result
-// as its last line; input it cannot decrypt gives a message on stderr and exit code 1.
+// as its last line; input it cannot decrypt gives a message on stderr and exit code 1. For tests of a slow tool,
+// SYNERGYCRYPT_DELAY holds the milliseconds it waits before it starts.
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 
 namespace SynergyCrypt
 {
@@ -16,6 +18,11 @@ namespace SynergyCrypt
         // a text with spaces arrives split into several arguments, so they are joined back with spaces.
         private static int Main(string[] args)
         {
+            int delay;
+            if (int.TryParse(Environment.GetEnvironmentVariable("SYNERGYCRYPT_DELAY"), out delay))
+            {
+                Thread.Sleep(delay);
+            }
             string[] words = string.Join(" ", args).Split(new[] { ' ' }, 3);
             string verb = words.Length > 1 ? words[1] : string.Empty;
             string text = words.Length > 2 ? words[2] : string.Empty;

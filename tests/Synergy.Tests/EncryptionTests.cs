@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 using ZALVERO.FormsEncryption;
 
@@ -26,6 +28,26 @@ namespace Synergy.Tests
             string encrypted = encryption.Encrypt("Ward 4 freezer");
             Assert.NotEqual("Ward 4 freezer", encrypted);
             Assert.Equal("Ward 4 freezer", encryption.DecryptString(encrypted));
+        }
+
+        [Fact]
+        public void EncryptStopsASynergyCryptThatTakesTooLongAndReturnsNoEarlierResult()
+        {
+            Assert.NotNull(encryption.Encrypt("Ward 4 freezer"));
+            Environment.SetEnvironmentVariable("SYNERGYCRYPT_DELAY", "20000");
+            using (var h = new ProgramHarness(null))
+            {
+                h.Answer(DialogResult.OK);
+                try
+                {
+                    Assert.Null(encryption.Encrypt("Ward 5 freezer"));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("SYNERGYCRYPT_DELAY", null);
+                }
+                Assert.StartsWith(": Error during encryption: ", h.Dialogs.Single());
+            }
         }
 
         [Fact]

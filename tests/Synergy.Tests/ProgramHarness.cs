@@ -24,7 +24,7 @@ namespace Synergy.Tests
 
         public ProgramHarness(EmsServiceFixture service)
         {
-            Server = service.Server;
+            Server = service?.Server;
             answerTimer.Tick += (s, e) => AnswerOpenDialog();
             answerTimer.Start();
         }

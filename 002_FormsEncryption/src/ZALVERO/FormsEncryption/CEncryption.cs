@@ -49,10 +49,12 @@ public class CEncryption
 	{
 		lock (mobjLock)
 		{
+			StrOutput = null;
 			using (Process process = new Process())
 			{
 				ProcessStartInfo startInfo = process.StartInfo;
-				string text = "\"" + "SynergyCrypt encrypt " + "\"" + sText + "\"" + "\"";
+				// A quote in the text is escaped, so that it stays part of the one argument.
+				string text = "\"" + "SynergyCrypt encrypt " + "\"" + sText.Replace("\"", "\\\"") + "\"" + "\"";
 				startInfo.Arguments = text;
 				try
 				{
@@ -85,11 +87,13 @@ public class CEncryption
 				process.Start();
 				process.BeginOutputReadLine();
 				process.BeginErrorReadLine();
-				if (process.WaitForExit(9000))
+				if (!process.WaitForExit(9000))
 				{
-					// A timed wait does not wait for the redirected output: without this, the last line may not be read yet.
-					process.WaitForExit();
+					// SynergyCrypt did not finish in time: it is stopped, so that its exit code can be read.
+					process.Kill();
 				}
+				// A timed wait does not wait for the redirected output: without this, the last line may not be read yet.
+				process.WaitForExit();
 				int exitCode = process.ExitCode;
 				if (exitCode != 0)
 				{
@@ -125,6 +129,7 @@ public class CEncryption
 	{
 		lock (mobjLock)
 		{
+			StrOutputD = null;
 			try
 			{
 				using (Process process = new Process())
