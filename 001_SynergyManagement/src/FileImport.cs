@@ -56,8 +56,8 @@ namespace Synergy.Management
         }
 
         /// <summary>
-        /// The chosen folder is saved so the next import starts there. The dialog is shown modally
-        /// after the worker starts and is closed by the worker's finally block.
+        /// The chosen folder is saved so the next import starts there. The worker starts once the
+        /// modal dialog is shown, and its finally block closes the dialog.
         /// </summary>
         internal void ImportData(CredentialsRequest credentials, SelectedSensorViewModel sensor, Form parent)
         {
@@ -167,9 +167,9 @@ namespace Synergy.Management
                     var dataList = new List<SensorChannelData>();
                     var progress = 0;
                     // For example, a 1,036-byte file gives (1036 - 896) / 14 = 10 records. Integer
-                    // division drops a trailing partial record.
+                    // division drops a trailing partial record, and so do both loops.
                     var totalRecords = (fileData.Length - FileImport.RlHeaderLen) / FileImport.RlDataPointLen; // Each header is 896 bytes long, and is followed by 14 byte records of data.
-                    while (pos < fileData.Length)
+                    while (pos + FileImport.RlDataPointLen <= fileData.Length)
                     {
                         // Only the first record's flag byte is tested. A sample marked as the end
                         // of a series is still consumed but never uploaded.
@@ -224,7 +224,7 @@ namespace Synergy.Management
                             progress++;
                             pos += FileImport.RlDataPointLen;
                         }
-                        while (pos < fileData.Length && sensorData.CaptureTime == fileData.fromTDateTime(pos + FileImport.RlDpTimeStampOffset));
+                        while (pos + FileImport.RlDataPointLen <= fileData.Length && sensorData.CaptureTime == fileData.fromTDateTime(pos + FileImport.RlDpTimeStampOffset));
 
                         if (!endOfSeries)
                         {

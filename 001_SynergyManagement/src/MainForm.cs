@@ -156,17 +156,17 @@ namespace Synergy.Management
                 // the change check would otherwise skip building the tree.
                 SelectDisplayMode((DisplayMode)Settings.Default.SelectedDisplayMode, false);
                 RefreshGridView();
+
+                var modelObj = new SynergyTaskModel(Credentials, Properties.Settings.Default.RestUrl);
+
+                // Sensor data import is offered only when the server reports the system as not
+                // compliant.
+                this.importSensorDataToolStripMenuItem.Enabled = this.importSensorDataGridMenuItem.Enabled = !modelObj.GetIsCompliant();
             }
 
             // Enabled even when the connection dialogue was cancelled. The designer interval of
             // 30000 ms gives a tick every 30 seconds.
             refreshTimer.Enabled = true;
-
-            var modelObj = new SynergyTaskModel(Credentials, Properties.Settings.Default.RestUrl);
-
-            // Sensor data import is offered only when the server reports the system as not
-            // compliant.
-            this.importSensorDataToolStripMenuItem.Enabled = this.importSensorDataGridMenuItem.Enabled = !modelObj.GetIsCompliant();
         }
 
         private bool CheckURLSettings()
@@ -177,7 +177,7 @@ namespace Synergy.Management
             {
                 if (!CheckServiceConnection())
                 {
-                    CheckURLSettings();
+                    return CheckURLSettings();
                 }
                 return true;
             }
@@ -620,11 +620,18 @@ namespace Synergy.Management
 
         /// <summary>
         /// EndInvoke completes the asynchronous call, and an exception thrown inside
-        /// UpdateRowValues is rethrown here on the pool thread.
+        /// UpdateRowValues is rethrown here on the pool thread. A failed fetch ends this refresh;
+        /// the next tick tries again.
         /// </summary>
         private void RefreshDataComplete(IAsyncResult result)
         {
-            (result.AsyncState as Action<Dictionary<int, int>>).EndInvoke(result);
+            try
+            {
+                (result.AsyncState as Action<Dictionary<int, int>>).EndInvoke(result);
+            }
+            catch (System.Net.WebException)
+            {
+            }
         }
 
         private void SelectSensors(int id, string name)
@@ -635,12 +642,12 @@ namespace Synergy.Management
             CurrentDisplayItem = new LinkedListNode<DisplaySelectItem>(new DisplaySelectItem(
                 id, name, Display));
             DisplaySelectList.AddLast(CurrentDisplayItem);
-            RefreshBackButtonDropDown();
 
             if (DisplaySelectList.Count > 25)
             {
                 DisplaySelectList.RemoveFirst();
             }
+            RefreshBackButtonDropDown();
             var displayMode = CurrentDisplayItem.Value.Display;
             SelectDisplayMode(displayMode);
             RefreshGridView();
@@ -1361,6 +1368,12 @@ namespace Synergy.Management
                 var ws = xlPackage.Workbook.Worksheets
                                         .Where(w => w.Name.StartsWith("Calibration"))
                                         .FirstOrDefault();
+                if (ws == null)
+                {
+                    MessageBox.Show(this, LocalisationResources.GetString("RlImpCorruptFile"), LocalisationResources.GetString("OpenXlsxTitle"),
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
 
                 int minRow = ws.Dimension.Start.Row;     //get start row
                 int totalRows = ws.Dimension.End.Row - minRow + 1;     //get total rows

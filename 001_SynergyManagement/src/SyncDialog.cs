@@ -131,7 +131,10 @@ namespace Synergy.Management
 
             if (await GetCalibrationRecords())
             {
-                await UpdateAlarmValues();
+                if (!await UpdateAlarmValues())
+                {
+                    return;
+                }
 
                 // The device is read again after the alarm pages were sent, and CurrentSyncData is
                 // replaced. The alarm edits above therefore reach the device only through
@@ -151,7 +154,7 @@ namespace Synergy.Management
 
                     var retSetSync = await HanwellData.SetSyncData(CurrentSyncData.SerialNumber, CurrentSyncData);
 
-                    if (retSetSync.IsValid)
+                    if (retSetSync.IsValid && retSetSync.Result)
                     {
                         //everything went ok in syncdata
                         bool syncResult = retSetSync.Result;
@@ -350,9 +353,10 @@ namespace Synergy.Management
         /// <summary>
         /// Converts each active channel's alarm limits to raw device values and sends them page by
         /// page. This must run after GetCalibrationRecords, because it reads the calibration for
-        /// each channel it touches.
+        /// each channel it touches. It returns false, with the dialog closed as Abort, when a page
+        /// is not accepted.
         /// </summary>
-        private async Task UpdateAlarmValues()
+        private async Task<bool> UpdateAlarmValues()
         {
             for (int channelNumber = 0; channelNumber < CurrentSyncData.DeviceParameters.BasicDeviceSetup.ActiveChannelCount; channelNumber++)
             {
@@ -384,16 +388,17 @@ namespace Synergy.Management
                     }
                 }
 
-                // Channel setups are sent as pages of two, after channels 1 and 3. These pages
-                // pair channels 0 with 1 and 2 with 3. With an ActiveChannelCount of 3, only the
-                // page for channels 0 and 1 is sent.
-                if (channelNumber == 1 || channelNumber == 3)
+                // Channel setups are sent as pages of two, after channels 1 and 3 and after the
+                // last active channel. These pages pair channels 0 with 1 and 2 with 3, so with an
+                // ActiveChannelCount of 3 the page for channels 2 and 3 is sent after channel 2.
+                if (channelNumber % 2 == 1 || channelNumber == CurrentSyncData.DeviceParameters.BasicDeviceSetup.ActiveChannelCount - 1)
                 {
+                    var firstChannel = channelNumber - channelNumber % 2;
                     var channelPage = new ChannelPage();
-                    channelPage.SetupA = CurrentSyncData.DeviceParameters.ChannelSetups[channelNumber - 1];
-                    channelPage.SetupB = CurrentSyncData.DeviceParameters.ChannelSetups[channelNumber];
-                    channelPage.HostA = CurrentSyncData.DeviceParameters.ChannelLoggingSetups[channelNumber - 1];
-                    channelPage.HostB = CurrentSyncData.DeviceParameters.ChannelLoggingSetups[channelNumber];
+                    channelPage.SetupA = CurrentSyncData.DeviceParameters.ChannelSetups[firstChannel];
+                    channelPage.SetupB = CurrentSyncData.DeviceParameters.ChannelSetups[firstChannel + 1];
+                    channelPage.HostA = CurrentSyncData.DeviceParameters.ChannelLoggingSetups[firstChannel];
+                    channelPage.HostB = CurrentSyncData.DeviceParameters.ChannelLoggingSetups[firstChannel + 1];
 
                     var alarmValuesResult = await HanwellData.SetAlarmValues(CurrentSyncData.SerialNumber, 0x80, 0, channelPage);
                     if (!alarmValuesResult.IsValid)
@@ -401,9 +406,11 @@ namespace Synergy.Management
                         MessageBox.Show("Failed to set alarm values");
                         DialogResult = DialogResult.Abort;
                         Close();
+                        return false;
                     }
                 }
             }
+            return true;
         }
     }
 }

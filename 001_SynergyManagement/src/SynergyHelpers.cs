@@ -132,19 +132,21 @@ namespace Synergy.Management {
                                 UpdateDataCompleted = false;
                                 // Retry runs the whole upload again. Chunks already in
                                 // UpdatedDataChunks are skipped by the Contains check, so only
-                                // unsent chunks are resent.
+                                // unsent chunks are resent. That run completes the task.
                                 Update();
-
+                                return;
                             }
                             else if (result == DialogResult.Cancel) {
                                 UpdateDataCompleted = false;
+                                returnCode = TaskReturnCode.WebConnectionError;
                             }
 
                         } else {
                             // Add chunk to updated list
                             UpdatedDataChunks.Add(updateDataChunk);
-                            // The audit upload below runs only while this flag is true.
-                            UpdateDataCompleted = true;
+                            // The audit upload below runs only while this flag is true, once
+                            // every chunk has been sent.
+                            UpdateDataCompleted = UpdatedDataChunks.Count == UpdateDataChunks.Count;
                         }
                     }
 
@@ -170,12 +172,13 @@ namespace Synergy.Management {
                                 UpdatedAuditCompleted = false;
                                 // Retry restarts Update. Calibration data is skipped here because
                                 // UpdateDataCompleted is already true, and audit chunks already
-                                // sent are skipped by Contains.
+                                // sent are skipped by Contains. That run completes the task.
                                 Update();
-
+                                return;
                             }
                             else if (result == DialogResult.Cancel) {
                                 UpdatedAuditCompleted = false;
+                                returnCode = TaskReturnCode.WebConnectionError;
                                 // A cancelled audit chunk is dropped from the pending list, so it
                                 // also leaves the progress denominator. For example, 1 sent out of
                                 // 3, then one cancelled, reports 1/2 = 50.
@@ -190,8 +193,8 @@ namespace Synergy.Management {
                     }
 
                     // Same percentage for audit chunks, measured against the current, possibly
-                    // shrunk, pending count.
-                    SetProgress((int)Math.Round(((float)UpdatedAuditChunks.Count / (float)UpdateAuditChunks.Count) * 100), 100);
+                    // shrunk, pending count (at least 1, so that all cancelled gives 0).
+                    SetProgress((int)Math.Round(((float)UpdatedAuditChunks.Count / (float)Math.Max(UpdateAuditChunks.Count, 1)) * 100), 100);
                 }
             }
 
@@ -270,12 +273,12 @@ namespace Synergy.Management {
                 TaskComplete(TaskReturnCode.WebConnectionError);
             } catch (IOException cex) {
                 // A missing file propagates to the caller. Other IO errors complete the task with
-                // the serial-mismatch code.
+                // the IO error code.
                 if (cex is FileNotFoundException) {
                     throw cex;
                 }
 
-                TaskComplete(TaskReturnCode.DeviceSerialDoesNotMatchRequested);
+                TaskComplete(TaskReturnCode.IOError);
             }
         }
 
@@ -388,11 +391,16 @@ namespace Synergy.Management {
                     // reported as an invalid file format.
                     returnCode = TaskReturnCode.FileFormatInvalid;
                 }
+                catch (FormatException)
+                {
+                    // So is a timestamp that does not parse.
+                    returnCode = TaskReturnCode.FileFormatInvalid;
+                }
                 catch (IOException)
                 {
-                    // Any other IO failure while reading is reported with the serial-mismatch
-                    // code, the same mapping Start uses.
-                    returnCode = TaskReturnCode.DeviceSerialDoesNotMatchRequested;
+                    // Any other IO failure while reading is reported with the IO error code, the
+                    // same mapping Start uses.
+                    returnCode = TaskReturnCode.IOError;
                 }
             } else {
                 returnCode = TaskReturnCode.FileNotFound;

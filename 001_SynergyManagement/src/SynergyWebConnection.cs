@@ -130,6 +130,7 @@ namespace Synergy.Management
                     // Unlike SynergyWebTask, cancel returns false without raising Complete.
                     if (userLogin.ShowDialog() == DialogResult.Cancel)
                     {
+                        userLogin.Dispose();
                         // Return.
                         return false;
                     }
@@ -152,6 +153,7 @@ namespace Synergy.Management
                 // null.
                 sUsername = userLogin.Username;
 
+                userLogin.Dispose();
                 return userValidated;
             }
             else
@@ -209,7 +211,7 @@ namespace Synergy.Management
             SensorID = sensorId;
             TxID = txId;
             SensorType = sensorType;
-            // Created once here; Start appends to it and never clears it.
+            // Created once here; each Start clears it and fills it again.
             CurrentSensorAlarmData = new List<ChannelAlarmLevels>();
             CurrentSensorData = new TaskSensorData();
         }
@@ -232,10 +234,11 @@ namespace Synergy.Management
                     if (CurrentSensorData != null)
                     {
                         // Load Alarm Data
+                        CurrentSensorAlarmData.Clear();
                         for (int i = 0; i < 4; i++)
                         {
-                            // Covers channels 0 to 3; on the first call, entry i holds the alarm
-                            // levels for channel i.
+                            // Covers channels 0 to 3, so entry i holds the alarm levels for
+                            // channel i.
                             CurrentSensorAlarmData.Add(Model.GetAlarmLevels(CurrentSensorData.ID, i));
                         }
 
@@ -278,6 +281,7 @@ namespace Synergy.Management
 
 
                         }
+                        dialog.Dispose();
                     }
                 }
                 else

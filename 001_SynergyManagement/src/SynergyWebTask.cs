@@ -113,6 +113,12 @@ namespace Synergy.Management
             }
 
             Process.StartInfo.FileName = TaskExecutablePath;
+            // With a DataReceived listener, the output and error lines are read as they come.
+            if (DataReceived != null)
+            {
+                Process.StartInfo.UseShellExecute = false;
+                Process.StartInfo.RedirectStandardOutput = Process.StartInfo.RedirectStandardError = true;
+            }
 
             // Null keeps whatever Arguments were already set on the reused Process.
             if (arguments != null)
@@ -130,6 +136,11 @@ namespace Synergy.Management
         private void StartAsync()
         {
             Process.Start();
+            if (Process.StartInfo.RedirectStandardOutput)
+            {
+                Process.BeginOutputReadLine();
+                Process.BeginErrorReadLine();
+            }
             // This blocks until the process exits so that Completed can read ExitCode.
             Process.WaitForExit();
         }
@@ -166,13 +177,12 @@ namespace Synergy.Management
         }
 
         /// <summary>
-        /// Stops the current task by closing the process.
+        /// Stops the current task by ending the process.
         /// </summary>
         public void Stop()
         {
-            // Close releases this component's hold on the process; it does not terminate the
-            // process.
-            Process.Close();
+            // The waiting thread then runs Completed with the ended process's exit code.
+            Process.Kill();
         }
 
         #endregion
@@ -274,6 +284,7 @@ namespace Synergy.Management
                     // Cancel reports UserLoginRequired through Complete before returning false.
                     if (userLogin.ShowDialog() == DialogResult.Cancel)
                     {
+                        userLogin.Dispose();
                         // Task is invalid.
                         TaskComplete(TaskReturnCode.UserLoginRequired);
 
@@ -294,6 +305,7 @@ namespace Synergy.Management
                     }
                 } while (!userValidated);
 
+                userLogin.Dispose();
                 return userValidated;
             }
             else

@@ -23,11 +23,7 @@ namespace Synergy.Management
         InvalidPhysicalID =-15,
         DeviceSerialDoesNotMatchRequested = -22,
         CannotLoadLogger = -23,
-        /// <summary>
-        /// Shares -22 with DeviceSerialDoesNotMatchRequested, so both compare equal and cannot be
-        /// separate switch cases.
-        /// </summary>
-        IOError = -22,
+        IOError = -24,
         InvalidRadioId = -21,
         WebConnectionError = -20,
         Unknown = -19,

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
 using OfficeOpenXml;
 using Synergy.Management;
 using Synergy.Management.Model;
@@ -132,6 +135,68 @@ namespace Synergy.Tests
                 h.Server.Data.AuditEntries.Select(a => (string)a["AdditionalInfo"]));
             Assert.Equal("CH1 - 4:75.3|CH1 - 5:UKAS-2025-0117|", (string)h.Server.Data.AuditEntries[0]["AdditionalInfoOrig"]);
             Assert.Equal("Calibration sensor properties updated, Sensor Name: Lab 1 Incubator", (string)h.Server.Data.AuditEntries[0]["ActivityName"]);
+        }
+
+        [Fact]
+        public void ImportOfAWorkbookWithoutACalibrationSheetSaysSoAndSendsNothing()
+        {
+            using (var package = new ExcelPackage(new FileInfo(path)))
+            {
+                package.Workbook.Worksheets.Add("Sheet1").Cells[1, 1].Value = "ID";
+                package.Save();
+            }
+            int changes = h.Server.Changes.Count;
+            h.Answer(DialogResult.OK, path);
+            h.Answer(DialogResult.OK);
+
+            Click(h.Form, "importDataToolStripMenuItem_Click");
+
+            Assert.Equal("Open Calibration Data: The file is not a valid data file or is damaged.", h.Dialogs.Last());
+            Assert.Equal(changes, h.Server.Changes.Count);
+        }
+
+        /// <summary>
+        /// SynergyImportTask.Update of two chunks of one value each and one audit chunk, with a
+        /// service of its own refusing the first chunk once and the message box answered with answer.
+        /// </summary>
+        private List<TaskReturnCode> UpdateWithTheFirstChunkRefused(EmsService.EmsServer server, DialogResult answer)
+        {
+            var methods = Get<Dictionary<string, Func<JObject, HttpListenerRequest, object>>>(server, "methods");
+            var update = methods["UpdateCalibrationData"];
+            int refusals = 1;
+            methods["UpdateCalibrationData"] = (a, r) => refusals-- > 0 ? false : update(a, r);
+            var chunks = new[] { 1, 2 }.Select(id => new List<SensorChannelCalibrationData>
+            {
+                new SensorChannelCalibrationData { SensorId = 101, ChannelNumber = 0, CalibrationDescriptionId = id, Value = 0.5f }
+            }).ToList();
+            var audit = new List<List<CalibrationChangeAudit>> { new List<CalibrationChangeAudit> { new CalibrationChangeAudit { ActivityName = "Import" } } };
+            var task = new SynergyImportTask(h.Form.Credentials, server.RestUrl, chunks, audit, null);
+            var codes = new List<TaskReturnCode>();
+            task.Complete += (s, e) => codes.Add(e.ReturnCode);
+            h.Answer(answer);
+            try
+            {
+                task.Update();
+            }
+            finally
+            {
+                methods["UpdateCalibrationData"] = update;
+            }
+            Assert.True(h.Answered);
+            return codes;
+        }
+
+        [Fact]
+        public void ARefusedChunkIsSentAgainOnRetryAndCompletesOnceButOnCancelNoAuditIsSent()
+        {
+            using (var service = new EmsServiceFixture())
+            {
+                Assert.Equal(TaskReturnCode.OK, UpdateWithTheFirstChunkRefused(service.Server, DialogResult.Retry).Single());
+                Assert.Single(service.Server.Data.AuditEntries);
+
+                UpdateWithTheFirstChunkRefused(service.Server, DialogResult.Cancel);
+                Assert.Single(service.Server.Data.AuditEntries);
+            }
         }
 
         [Fact]

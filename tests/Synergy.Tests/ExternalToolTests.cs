@@ -142,6 +142,40 @@ namespace Synergy.Tests
             Assert.DoesNotContain(h.Dialogs, d => d.StartsWith("Task Failed"));
         }
 
+        [Fact]
+        public void ATaskRaisesItsToolsOutputAndStopEndsItsProcess()
+        {
+            var lines = new List<string>();
+            var codes = new List<TaskReturnCode>();
+            var tool = new SynergySimpleTask(null, Path.Combine(Bin, "SRNetworkConfig.exe")) { Arguments = "network" };
+            var sleep = new SynergySimpleTask(null, "/bin/sleep") { Arguments = "60" };
+            tool.DataReceived += (s, e) => { lock (lines) lines.Add(e.Data); };
+            tool.Complete += (s, e) => { lock (codes) codes.Add(e.ReturnCode); };
+            sleep.Complete += (s, e) => { lock (codes) codes.Add(e.ReturnCode); };
+
+            tool.Start();
+            Assert.True(PumpUntil(() => codes.Count == 1, 30000));
+            Assert.Contains("SRNetworkConfig: arguments 'network'", lines);
+
+            sleep.Start();
+            Assert.True(PumpUntil(() => HasStarted(sleep)));
+            sleep.Stop();
+            Assert.True(PumpUntil(() => codes.Count == 2, 10000));
+            Assert.NotEqual(TaskReturnCode.OK, codes[1]);
+        }
+
+        private static bool HasStarted(SynergyTask task)
+        {
+            try
+            {
+                return Get<System.Diagnostics.Process>(task, "Process").Id > 0;
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
+        }
+
         [Theory]
         [InlineData(105, "woodWatchConfigurationToolStripMenuItem_Click", "aeConfig", "15")]
         [InlineData(105, "syncSelectedSensorToolStripMenuItem_Click", "aeConfig", "15")]

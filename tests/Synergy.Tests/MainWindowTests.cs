@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -74,6 +75,18 @@ namespace Synergy.Tests
         }
 
         [Fact]
+        public void WrongUrlThenCancelExitsWithoutOpeningAGrid()
+        {
+            h.AnswerConnect("admin", "admin", "http://127.0.0.1:1/");
+            h.Answer(DialogResult.OK);
+            h.Answer(DialogResult.Cancel);
+            var form = new MainForm();
+            form.Show();
+            Assert.True(PumpUntil(() => form.IsDisposed || !form.Visible));
+            Assert.Null(Get<object>(form, "Model"));
+        }
+
+        [Fact]
         public void LogicalTreeListsGroupsAndAGroupFillsTheGridWithoutHighGutterAndDigitalSensors()
         {
             h.Open();
@@ -135,6 +148,14 @@ namespace Synergy.Tests
             Assert.True(items[1].Checked);
             items[0].PerformClick();
             Assert.Equal(new[] { 103 }, ShownIds);
+            // The 26th grid drops the oldest from the history and from the drop-down.
+            for (int i = 0; i < 24; i++)
+            {
+                Call(h.Form, "SelectSensors", 1, "Laboratory");
+            }
+            items = Get<ToolStripSplitButton>(h.Form, "backButton").DropDownItems.Cast<ToolStripMenuItem>().ToList();
+            Assert.Equal(25, items.Count);
+            Assert.Equal("Gallery", items[0].Text);
         }
 
         [Fact]
@@ -153,6 +174,14 @@ namespace Synergy.Tests
             service.Server.Data.Sensor(101).LatestReadings = "30.0 °C";
             Click(h.Form, "refreshTimer_Tick");
             Assert.True(PumpUntil(() => "30.0 °C".Equals(Grid.Rows[0].Cells["LatestReadingColumn"].Value)));
+            // A fetch that fails (110 is gone from the service) ends that refresh only: the
+            // timer's callback takes the failed call without throwing (on its pool thread, a throw
+            // ends the program).
+            service.Server.Data.Sensors.Remove(service.Server.Data.Sensor(110));
+            var update = (Action<Dictionary<int, int>>)Delegate.CreateDelegate(typeof(Action<Dictionary<int, int>>), h.Form, "UpdateRowValues");
+            var result = update.BeginInvoke(new Dictionary<int, int> { [2] = 110 }, null, update);
+            Assert.True(PumpUntil(() => result.IsCompleted));
+            Call(h.Form, "RefreshDataComplete", result);
             Assert.Equal(30000, Get<Timer>(h.Form, "refreshTimer").Interval);
             Assert.True(Get<Timer>(h.Form, "refreshTimer").Enabled);
         }

@@ -144,6 +144,18 @@ namespace Synergy.Tests
             }
         }
 
+        [Fact]
+        public void APartialRecordAtTheEndIsLeftOut()
+        {
+            Rl8(13, "100013", 5, 10);
+            using (var stream = File.Open(file, FileMode.Append))
+            {
+                stream.Write(new byte[5], 0, 5);
+            }
+            Assert.Empty(Import(103, 1, "importSensorDataGridMenuItem"));
+            Assert.Equal(10, Rows(103).Count);
+        }
+
         [Theory]
         [InlineData(500, "100013")]
         [InlineData(896, "10A013")]

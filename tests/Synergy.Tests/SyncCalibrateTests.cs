@@ -160,6 +160,22 @@ namespace Synergy.Tests
         }
 
         [Fact]
+        public void SyncOfAOneChannelDeviceSendsThatChannelsAlarmPage()
+        {
+            Device(true);
+            var d = JObject.Parse(File.ReadAllText(device));
+            d["DeviceParameters"]["BasicDeviceSetup"]["ActiveChannelCount"] = 1;
+            File.WriteAllText(device, d.ToString());
+            var form = Open(false);
+            AnswerSync();
+            Click(form, "syncSelectedDeviceToolStripMenuItem_Click");
+
+            Assert.Equal(": Sensor successfully synchronised", h.Dialogs.Last());
+            var setup = JObject.Parse(File.ReadAllText(device))["DeviceParameters"]["ChannelSetups"][0];
+            Assert.Equal(new[] { 28333, 31667 }, new[] { (int)setup["AlarmHigh"], (int)setup["AlarmLow"] });
+        }
+
+        [Fact]
         public void ADeviceWhoseChannelsDoNotMatchOrNoDeviceWritesNothing()
         {
             Device(false);
