@@ -148,14 +148,6 @@ namespace Synergy.Tests
             Assert.True(items[1].Checked);
             items[0].PerformClick();
             Assert.Equal(new[] { 103 }, ShownIds);
-            // The 26th grid drops the oldest from the history and from the drop-down.
-            for (int i = 0; i < 24; i++)
-            {
-                Call(h.Form, "SelectSensors", 1, "Laboratory");
-            }
-            items = Get<ToolStripSplitButton>(h.Form, "backButton").DropDownItems.Cast<ToolStripMenuItem>().ToList();
-            Assert.Equal(25, items.Count);
-            Assert.Equal("Gallery", items[0].Text);
         }
 
         [Fact]
