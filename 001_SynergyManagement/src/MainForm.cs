@@ -1584,6 +1584,12 @@ namespace Synergy.Management
                                   }
                                  );
                     progressDialog.Shown += (s, e) => task.Start();
+                    // An update that fails to reach the service closes the dialog and shows the error.
+                    task.ContinueWith(t =>
+                    {
+                        progressDialog.TaskComplete();
+                        MainForm_WebConnectionError(this, new WebConnectionErrorEventArgs("Unable to connect to web-service", t.Exception.InnerException));
+                    }, TaskContinuationOptions.OnlyOnFaulted);
 
                     // ShowDialog on a disposed form throws, so a dialog already disposed by a fast
                     // completion is not shown.

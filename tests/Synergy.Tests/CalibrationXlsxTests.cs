@@ -155,6 +155,34 @@ namespace Synergy.Tests
             Assert.Equal(changes, h.Server.Changes.Count);
         }
 
+        [Fact]
+        public void ImportThatCannotReachTheServiceClosesItsProgressAndShowsTheConnectionError()
+        {
+            Export(0, "Laboratories");
+            using (var package = new ExcelPackage(new FileInfo(path)))
+            {
+                var ws = package.Workbook.Worksheets["Calibration"];
+                ws.Cells[Row(ws, 101, 1), 11].Value = 77.7;
+                package.Save();
+            }
+            var methods = Get<Dictionary<string, Func<JObject, HttpListenerRequest, object>>>(h.Server, "methods");
+            var update = methods["UpdateCalibrationData"];
+            methods["UpdateCalibrationData"] = (a, r) => throw new KeyNotFoundException("no such service");
+            h.Answer(DialogResult.OK, path);
+            h.Answer(f => Get<string>(f, "msgbox_text") != null && (f.DialogResult = DialogResult.OK) == DialogResult.OK);
+            try
+            {
+                Click(h.Form, "importDataToolStripMenuItem_Click");
+                Assert.True(PumpUntil(() => h.Answered));
+            }
+            finally
+            {
+                methods["UpdateCalibrationData"] = update;
+            }
+
+            Assert.StartsWith("Connection Error: ", h.Dialogs.Last());
+        }
+
         /// <summary>
         /// SynergyImportTask.Update of two chunks of one value each and one audit chunk, with a
         /// service of its own refusing the first chunk once and the message box answered with answer.
