@@ -137,6 +137,10 @@ namespace Synergy.Tests
             Assert.Equal("Calibration sensor properties updated, Sensor Name: Lab 1 Incubator", (string)h.Server.Data.AuditEntries[0]["ActivityName"]);
         }
 
+        /// <summary>The stand-in's handlers by method name, for a test to swap one and put it back.</summary>
+        private static Dictionary<string, Func<JObject, HttpListenerRequest, object>> Methods(EmsService.EmsServer server) =>
+            Get<Dictionary<string, Func<JObject, HttpListenerRequest, object>>>(server, "methods");
+
         [Fact]
         public void ImportOfAWorkbookWithoutACalibrationSheetSaysSoAndSendsNothing()
         {
@@ -165,7 +169,7 @@ namespace Synergy.Tests
                 ws.Cells[Row(ws, 101, 1), 11].Value = 77.7;
                 package.Save();
             }
-            var methods = Get<Dictionary<string, Func<JObject, HttpListenerRequest, object>>>(h.Server, "methods");
+            var methods = Methods(h.Server);
             var update = methods["UpdateCalibrationData"];
             methods["UpdateCalibrationData"] = (a, r) => throw new KeyNotFoundException("no such service");
             h.Answer(DialogResult.OK, path);
@@ -189,7 +193,7 @@ namespace Synergy.Tests
         /// </summary>
         private List<TaskReturnCode> UpdateWithTheFirstChunkRefused(EmsService.EmsServer server, DialogResult answer)
         {
-            var methods = Get<Dictionary<string, Func<JObject, HttpListenerRequest, object>>>(server, "methods");
+            var methods = Methods(server);
             var update = methods["UpdateCalibrationData"];
             int refusals = 1;
             methods["UpdateCalibrationData"] = (a, r) => refusals-- > 0 ? false : update(a, r);
