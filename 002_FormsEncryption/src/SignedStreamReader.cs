@@ -24,10 +24,10 @@ internal class SignedStreamReader
 		privateBlobMagic[3] = 50;
 	}
 
-	public static MemoryStream ReadSignedStream(Stream ae)
+	public static MemoryStream ReadSignedStream(Stream source)
 	{
-		BinaryReader binaryReader = new BinaryReader(ae);
-		DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider();
+		BinaryReader binaryReader = new BinaryReader(source);
+		DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 		int headerLength = binaryReader.ReadUInt16();
 		byte[] header = new byte[headerLength];
 		binaryReader.Read(header, 0, headerLength);
@@ -69,18 +69,18 @@ internal class SignedStreamReader
 			int ivLength = headerReader.ReadByte();
 			byte[] iv = new byte[ivLength];
 			headerReader.Read(iv, 0, ivLength);
-			dESCryptoServiceProvider.IV = iv;
-			dESCryptoServiceProvider.Key = key;
+			des.IV = iv;
+			des.Key = key;
 		}
 		MemoryStream memoryStream = new MemoryStream();
 		if (encrypted)
 		{
-			CryptoStream cryptoStream = new CryptoStream(binaryReader.BaseStream, dESCryptoServiceProvider.CreateDecryptor(), CryptoStreamMode.Read);
+			CryptoStream cryptoStream = new CryptoStream(binaryReader.BaseStream, des.CreateDecryptor(), CryptoStreamMode.Read);
 			try
 			{
 				if (packed)
 				{
-					l.cb(cryptoStream, memoryStream);
+					StreamUnpacker.Unpack(cryptoStream, memoryStream);
 				}
 				else
 				{
@@ -91,13 +91,13 @@ internal class SignedStreamReader
 			{
 				if (cryptoStream != null)
 				{
-					((IDisposable)cryptoStream).Dispose();
+					cryptoStream.Dispose();
 				}
 			}
 		}
 		else if (packed)
 		{
-			l.cb(binaryReader.BaseStream, memoryStream);
+			StreamUnpacker.Unpack(binaryReader.BaseStream, memoryStream);
 		}
 		else
 		{

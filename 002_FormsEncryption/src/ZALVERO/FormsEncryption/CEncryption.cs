@@ -52,10 +52,8 @@ public class CEncryption
 			StrOutput = null;
 			using (Process process = new Process())
 			{
-				ProcessStartInfo startInfo = process.StartInfo;
 				// A quote in the text is escaped, so that it stays part of the one argument.
-				string text = "\"" + "SynergyCrypt encrypt " + "\"" + sText.Replace("\"", "\\\"") + "\"" + "\"";
-				startInfo.Arguments = text;
+				process.StartInfo.Arguments = "\"" + "SynergyCrypt encrypt " + "\"" + sText.Replace("\"", "\\\"") + "\"" + "\"";
 				try
 				{
 					process.StartInfo.WorkingDirectory = (string)Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\" + @"SOFTWARE\" + @"Intelligent Medical Corporation\" + @"Tallac\", @"Synergy.HomeDir", Path.GetDirectoryName(Assembly.GetEntryAssembly().Location));
@@ -134,14 +132,10 @@ public class CEncryption
 			{
 				using (Process process = new Process())
 				{
-					ProcessStartInfo startInfo = process.StartInfo;
-					string text = "\"" + "SynergyCrypt decrypt " + "\"" + sHash;
-					startInfo.Arguments = text;
+					process.StartInfo.Arguments = "\"" + "SynergyCrypt decrypt " + "\"" + sHash;
 					try
 					{
-						ProcessStartInfo startInfo2 = process.StartInfo;
-						string text2 = (string)Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\" + @"SOFTWARE\" + @"Intelligent Medical Corporation\" + @"Tallac\", @"Synergy.HomeDir", Path.GetDirectoryName(Assembly.GetEntryAssembly().Location));
-						startInfo2.WorkingDirectory = text2;
+						process.StartInfo.WorkingDirectory = (string)Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\" + @"SOFTWARE\" + @"Intelligent Medical Corporation\" + @"Tallac\", @"Synergy.HomeDir", Path.GetDirectoryName(Assembly.GetEntryAssembly().Location));
 						if (process.StartInfo.WorkingDirectory == string.Empty)
 						{
 							process.StartInfo.WorkingDirectory = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
@@ -177,9 +171,9 @@ public class CEncryption
 					return StrOutputD;
 				}
 			}
-			catch (System.ComponentModel.Win32Exception ex2)
+			catch (System.ComponentModel.Win32Exception ex)
 			{
-				MessageBox.Show(ex2.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return string.Empty;
 			}
 		} //End SyncLock
@@ -192,14 +186,14 @@ public class CEncryption
 	/// <returns></returns>
 	public string MD5PswSaltedHasher(string input)
 	{
-		using (MD5 mD = MD5.Create())
+		using (MD5 md5 = MD5.Create())
 		{
 			byte[] bytes = Encoding.UTF8.GetBytes(input + "FNzUGBxz");
-			byte[] array = mD.ComputeHash(bytes);
+			byte[] hash = md5.ComputeHash(bytes);
 			StringBuilder stringBuilder = new StringBuilder();
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < hash.Length; i++)
 			{
-				stringBuilder.Append(array[i].ToString("x2"));
+				stringBuilder.Append(hash[i].ToString("x2"));
 			}
 			return stringBuilder.ToString();
 		}
@@ -221,26 +215,26 @@ public class CEncryption
 		{
 			return false;
 		}
-		MD5 mD = MD5.Create();
+		MD5 md5 = MD5.Create();
 		try
 		{
 			byte[] bytes = Encoding.UTF8.GetBytes(sCheckText + "FNzUGBxz");
-			byte[] array = mD.ComputeHash(bytes);
+			byte[] hash = md5.ComputeHash(bytes);
 
 
 			StringBuilder stringBuilder = new StringBuilder();
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < hash.Length; i++)
 			{
-				stringBuilder.Append(array[i].ToString("x2"));
+				stringBuilder.Append(hash[i].ToString("x2"));
 			}
 
 			return sEncryptedPswd == stringBuilder.ToString();
 		}
 		finally
 		{
-			if (mD != null)
+			if (md5 != null)
 			{
-				((IDisposable)mD).Dispose();
+				md5.Dispose();
 			}
 		}
 	} //End Sub

@@ -5,9 +5,9 @@ using System.IO;
 /// Would unpack the hidden resources that SignedStreamReader reads. Declared only so that the
 /// library builds: it holds no decoder, and nothing calls it.
 /// </summary>
-internal static class l
+internal static class StreamUnpacker
 {
-    internal static void cb(Stream source, Stream target)
+    internal static void Unpack(Stream source, Stream target)
     {
         throw new NotSupportedException();
     }
