@@ -18,7 +18,7 @@ namespace Synergy.Management
             {
                 if (element is GridViewPrinter.ImbeddedImage)
                 {
-                    GridViewPrinter.ImbeddedImage i = (GridViewPrinter.ImbeddedImage)Convert.ChangeType(element, typeof(GridViewPrinter.ImbeddedImage));
+                    GridViewPrinter.ImbeddedImage i = element as GridViewPrinter.ImbeddedImage;
                     // Drawn at the image's own size, unscaled, with its corner placed from the
                     // page size and margins.
                     g.DrawImage(i.Image, new Rectangle(i.Upperleft(pagewidth, pageheight, margins), new System.Drawing.Size(i.Image.Width, i.Image.Height)));

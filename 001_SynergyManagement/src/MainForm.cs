@@ -42,8 +42,8 @@ namespace Synergy.Management
         /// </summary>
         private const int WoodWatchSensorType = 42;
         private const int CurrentClampSensorType = 39;
-        private const int GutterWatchSensorType = 300;
-        private const int Digital16ChannelSensorType = 301;
+        internal const int GutterWatchSensorType = 300;
+        internal const int Digital16ChannelSensorType = 301;
 
         private System.Resources.ResourceManager LocalisationResources { get; set; }
 
@@ -980,7 +980,7 @@ namespace Synergy.Management
                 }
 
                 // A non-zero return code shows both its number and its enum name.
-                if ((int)e.ReturnCode != 0)
+                if (e.ReturnCode != TaskReturnCode.OK)
                 {
                     MessageBox.Show(this, string.Format(LocalisationResources.GetString("TaskFailedMessage"), (int)e.ReturnCode, e.ReturnCode.ToString()),
                         LocalisationResources.GetString("TaskFailedTitle"), MessageBoxButtons.OK, MessageBoxIcon.Hand);

@@ -72,7 +72,7 @@ namespace Synergy.Management
 
             // Sensor types 300 and 301 are expected as general signal on channels 0 and 1,
             // whatever the task record holds, so the channel check compares against that.
-            if (sensorType == 300 || sensorType == 301)
+            if (sensorType == MainForm.GutterWatchSensorType || sensorType == MainForm.Digital16ChannelSensorType)
             {
                 SensorChannels[0] = ChannelType.GeneralSignal;
                 SensorChannels[1] = ChannelType.GeneralSignal;

@@ -152,7 +152,7 @@ namespace Synergy.Management {
 
                     // Percentage of calibration chunks sent so far. For example, 3 of 4 chunks
                     // gives Math.Round(0.75 * 100) = 75, reported against a total of 100.
-                    SetProgress((int)Math.Round(((float)UpdatedDataChunks.Count / (float)UpdateDataChunks.Count) * 100), 100);
+                    SetProgress((int)Math.Round(((float)UpdatedDataChunks.Count / UpdateDataChunks.Count) * 100), 100);
                 }
             }
 
@@ -194,7 +194,7 @@ namespace Synergy.Management {
 
                     // Same percentage for audit chunks, measured against the current, possibly
                     // shrunk, pending count (at least 1, so that all cancelled gives 0).
-                    SetProgress((int)Math.Round(((float)UpdatedAuditChunks.Count / (float)Math.Max(UpdateAuditChunks.Count, 1)) * 100), 100);
+                    SetProgress((int)Math.Round(((float)UpdatedAuditChunks.Count / Math.Max(UpdateAuditChunks.Count, 1)) * 100), 100);
                 }
             }
 

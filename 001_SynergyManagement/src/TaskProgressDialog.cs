@@ -62,7 +62,7 @@ namespace Synergy.Management
                 var averageTime = GetAverageRemainingTime(complete, total);
 
                 // Get current progress
-                var percentComplete = ((float)complete / (float)total) * 100;
+                var percentComplete = ((float)complete / total) * 100;
 
                 // Set the progress bar.
                 this.progressBar.Value = (int)(percentComplete * 10);
