@@ -11,7 +11,7 @@ using static Synergy.Tests.ProgramHarness;
 namespace Synergy.Tests
 {
     /// <summary>
-    /// Download (merge), SR2 setup, SR2 network, WoodWatch and current clamp jobs through MainForm, with the
+    /// Download (merge), SR2 setup, SR2 network, WoodWatch and current clamp configuration through MainForm, with the
     /// tool stand-ins beside the tests (their paths set in the saved settings, restored afterwards).
     /// </summary>
     public class ExternalToolTests : IClassFixture<EmsServiceFixture>, IDisposable

@@ -11,7 +11,10 @@ using static Synergy.Tests.ProgramHarness;
 
 namespace Synergy.Tests
 {
-    /// <summary>Jobs 1-8 and 18 through MainForm, each against fresh stand-in data.</summary>
+    /// <summary>
+    /// Connection, the logical and physical views, history, refresh, calibration mode, printing, sensor
+    /// properties, help and exit through MainForm, each against fresh stand-in data.
+    /// </summary>
     public class MainWindowTests : IDisposable
     {
         private readonly EmsServiceFixture service = new EmsServiceFixture();

@@ -12,7 +12,7 @@ using static Synergy.Tests.ProgramHarness;
 
 namespace Synergy.Tests
 {
-    /// <summary>Job 17: Tools > Import sensor data (and the grid's context menu) with RL8 files made here.</summary>
+    /// <summary>Tools > Import sensor data (and the grid's context menu) with RL8 files made here.</summary>
     public class SensorDataImportTests : IClassFixture<EmsServiceFixture>, IDisposable
     {
         private static readonly DateTime Start = new DateTime(2024, 3, 1, 8, 0, 0);

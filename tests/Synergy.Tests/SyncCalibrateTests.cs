@@ -11,7 +11,7 @@ using static Synergy.Tests.ProgramHarness;
 namespace Synergy.Tests
 {
     /// <summary>
-    /// Jobs 9 and 10: Tasks > Sync and Tasks > Calibrate (and the grid's context menu) on sensor 101
+    /// Tasks > Sync and Tasks > Calibrate (and the grid's context menu) on sensor 101
     /// (Thermister, Humidity), with MK8_DEVICE_FILE pointing at a copy of the sample device.
     /// </summary>
     [Collection("MK8 device")]
