@@ -648,8 +648,7 @@ namespace Synergy.Management
                 DisplaySelectList.RemoveFirst();
             }
             RefreshBackButtonDropDown();
-            var displayMode = CurrentDisplayItem.Value.Display;
-            SelectDisplayMode(displayMode);
+            SelectDisplayMode(CurrentDisplayItem.Value.Display);
             RefreshGridView();
         }
 
@@ -658,8 +657,7 @@ namespace Synergy.Management
             if (CurrentDisplayItem.Previous != null)
             {
                 CurrentDisplayItem = CurrentDisplayItem.Previous;
-                var displayMode = CurrentDisplayItem.Value.Display;
-                SelectDisplayMode(displayMode);
+                SelectDisplayMode(CurrentDisplayItem.Value.Display);
                 RefreshGridView();
             }
         }
@@ -669,8 +667,7 @@ namespace Synergy.Management
             if (CurrentDisplayItem.Next != null)
             {
                 CurrentDisplayItem = CurrentDisplayItem.Next;
-                var displayMode = CurrentDisplayItem.Value.Display;
-                SelectDisplayMode(displayMode);
+                SelectDisplayMode(CurrentDisplayItem.Value.Display);
                 RefreshGridView();
             }
         }
@@ -1326,8 +1323,6 @@ namespace Synergy.Management
 
         private void importDataToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            string filePath = "";
-
             OpenFileDialog dialog = new OpenFileDialog();
 
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -1335,7 +1330,7 @@ namespace Synergy.Management
                 try
                 {
                     var taskModel = new SynergyTaskModel(Credentials, Settings.Default.RestUrl);
-                    filePath = Path.GetFullPath(dialog.FileName);
+                    string filePath = Path.GetFullPath(dialog.FileName);
                     // Descriptions are ordered by ID before the dictionary is built, and duplicate
                     // IDs make ToDictionary throw. Only SecurityException is handled here, so
                     // other failures leave this click handler.

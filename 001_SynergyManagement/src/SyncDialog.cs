@@ -157,8 +157,7 @@ namespace Synergy.Management
                     if (retSetSync.IsValid && retSetSync.Result)
                     {
                         //everything went ok in syncdata
-                        bool syncResult = retSetSync.Result;
-                        if (syncResult)
+                        if (retSetSync.Result)
                         {
                             // StartLogging is called whether or not logging is checked. Its result
                             // is only inspected when logging is checked.

@@ -417,13 +417,11 @@ namespace Synergy.Management
                 if (CurrentSensorData != null)
                 {
                     // Step 4: Execute task.
-                    string arguments = ""; 
-
                     // InvariantCulture keeps numbers free of culture-specific formatting. The
                     // regex removes every character outside U+001F to U+007F, so non-ASCII letters
                     // and the control characters below U+001F both go; "Fridge Ü2" becomes "Fridge
                     // 2".
-                    arguments = String.Format(
+                    string arguments = String.Format(
                         System.Globalization.CultureInfo.InvariantCulture,
                         ArgumentFormat,
                         // Strip non-ASCII characters from SR name  
