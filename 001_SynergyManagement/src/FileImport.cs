@@ -78,10 +78,10 @@ namespace Synergy.Management
 
             if (dialog.ShowDialog() != DialogResult.OK)
                 return;
-            var fid = Directory.GetParent(dialog.FileName);
-            if (fid.ToString() != Settings.Default.FileImportPath)
+            var folder = Directory.GetParent(dialog.FileName);
+            if (folder.ToString() != Settings.Default.FileImportPath)
             {
-                Settings.Default.FileImportPath = fid.ToString();
+                Settings.Default.FileImportPath = folder.ToString();
                 Settings.Default.Save();
             }
 

@@ -1412,7 +1412,7 @@ namespace Synergy.Management
                         int k = 0;
                         int sensorIdUpw = 0;
                         string senortNameUpd = "";
-                        int chNumberUpd = 0;
+                        int chTypeUpd = 0;
 
                         SensorChannelCalibrationData scd = new SensorChannelCalibrationData();
                         // Column 1 is filled only on the first row of a sensor, and its later
@@ -1425,7 +1425,7 @@ namespace Synergy.Management
                             {
                                 sensorIdUpw = int.Parse(ws.Cells[i + k, 1].Value.ToString());
                                 senortNameUpd = ws.Cells[i + k, 3].Value.ToString();
-                                chNumberUpd = int.Parse(ws.Cells[i + k, 5].Value.ToString());
+                                chTypeUpd = int.Parse(ws.Cells[i + k, 5].Value.ToString());
                             }
                             else
                             {
@@ -1441,7 +1441,7 @@ namespace Synergy.Management
                         scd.SensorProperties = ws.Cells[i, 6].Value.ToString();
                         scd.CalibrationDescription = ws.Cells[1, j].Value.ToString();
                         scd.CalibrationDescriptionId = importCalibrationTypes.FirstOrDefault(x => x.Value == ws.Cells[1, j].Value.ToString()).Key;
-                        scd.SensorChannelType = chNumberUpd;
+                        scd.SensorChannelType = chTypeUpd;
                         scd.ChannelNumber = int.Parse(ws.Cells[i, 7].Value.ToString());
                         scd.Value = isFloat == false ? (float?)null : float.Parse(ws.Cells[i, j].Value.ToString());
                         scd.AlternativeValue = isFloat == false ? ws.Cells[i, j].Value != null ? ws.Cells[i, j].Value.ToString() : null : null;
@@ -1473,21 +1473,21 @@ namespace Synergy.Management
                         // differs from the sheet. The server record goes into changedCalibrations
                         // and the sheet record into changedCalibrationsOrig, always together, so
                         // the two lists stay index-aligned.
-                        var matchingValuesTemp = allSensors.Where(w => w.SensorId == item.SensorId && w.ChannelNumber == item.ChannelNumber
+                        var changedServerRecord = allSensors.Where(w => w.SensorId == item.SensorId && w.ChannelNumber == item.ChannelNumber
                             && w.SensorProperties == item.SensorProperties && w.CalibrationDescriptionId == item.CalibrationDescriptionId
                              && (w.AlternativeValue != item.AlternativeValue || w.Value != item.Value)).FirstOrDefault();
-                        if (matchingValuesTemp != null)
+                        if (changedServerRecord != null)
                         {
-                            changedCalibrations.Add(matchingValuesTemp);
+                            changedCalibrations.Add(changedServerRecord);
                             changedCalibrationsOrig.Add(item);
                         }
 
-                        var matchingValues1 = allSensors.Where(w => w.SensorId == item.SensorId && w.ChannelNumber == item.ChannelNumber
+                        var changedServerValues = allSensors.Where(w => w.SensorId == item.SensorId && w.ChannelNumber == item.ChannelNumber
       && w.SensorProperties == item.SensorProperties && w.CalibrationDescriptionId == item.CalibrationDescriptionId
        && (w.AlternativeValue != item.AlternativeValue || w.Value != item.Value)).Count();
                         // Both the default-entry count and the server-difference count must be at
                         // least 1 for the sheet record to be sent.
-                        if (matchingValues >= 1 && matchingValues1 >= 1)
+                        if (matchingValues >= 1 && changedServerValues >= 1)
                         {
                             sensorsUpdate.Add(item);
                         }

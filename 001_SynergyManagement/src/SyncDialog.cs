@@ -216,11 +216,11 @@ namespace Synergy.Management
         {
             var availableDevices = await Connection.ListDevices();
             // Materialises the device list once, so Count and First do not enumerate it twice.
-            var enumerable = availableDevices as IList<UsbDevice> ?? availableDevices.ToList();
+            var devices = availableDevices as IList<UsbDevice> ?? availableDevices.ToList();
             // With no device listed, the serial number from the task record is used.
-            if (enumerable.Count() > 0)
+            if (devices.Count() > 0)
             {
-              lblSerialNumber.Text = enumerable.First().SerialNumber;
+              lblSerialNumber.Text = devices.First().SerialNumber;
             }
             
             var retGetSync = await HanwellData.GetSyncData(lblSerialNumber.Text);
